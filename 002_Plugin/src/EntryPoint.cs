@@ -111,7 +111,7 @@ using PluginContext = Resto.Front.Api.PluginContext;
                     // host API must already be usable; tags are fixed for the life of this logger.
                     AddIikoTags(item);
                 })
-                .IikoSink()
+                .WriteTo.IikoSink()
                 .CreateLogger();
         }
 
