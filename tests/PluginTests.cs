@@ -80,6 +80,7 @@ namespace Tests
             logger.Information("info {Code}", 3);
             logger.Warning("warning");
             logger.Fatal(exception, "fatal");
+            logger.Fatal("fatal {Code}", 4);
             logger.Debug("debug");
             logger.Verbose("verbose");
 
@@ -89,7 +90,8 @@ namespace Tests
                 ("Error", "error 2", null),
                 ("Info", "info 3", null),
                 ("Warn", "warning", null),
-                ("Warn", "fatal", null),
+                ("Error", "fatal", exception),
+                ("Error", "fatal 4", null),
                 ("Warn", "debug", null),
                 ("Warn", "verbose", (Exception)null)
             }, log.Entries);

@@ -22,16 +22,16 @@ namespace Plugin.Extension.LogEventSinks
         {
             var message = logEvent.RenderMessage(_formatProvider);
 
-            // An exception is passed along only for Error level; Fatal, Warning, Debug and Verbose
-            // events drop it.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // An exception is passed along only for Error and Fatal levels; Warning, Debug and
+            // Verbose events drop it.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(message, logEvent.Exception);
                 return;
             }
 
-            // Error without an exception still goes to the host's error entry.
-            if (logEvent.Level == LogEventLevel.Error)
+            // Error or Fatal without an exception still goes to the host's error entry.
+            if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(message);
                 return;
@@ -43,7 +43,7 @@ namespace Plugin.Extension.LogEventSinks
                 return;
             }
 
-            // Every level other than Error and Information, including Fatal, Debug and Verbose,
+            // Every level other than Error, Fatal and Information, including Debug and Verbose,
             // ends up as a warning.
             PluginContext.Log.Warn(message);
         }
