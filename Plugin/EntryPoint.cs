@@ -62,9 +62,9 @@ using PluginContext = Resto.Front.Api.PluginContext;
                 // Logged at Warning because the Sentry sink only sends Warning and above as
                 // events, so each start is recorded there.
                 Log.Warning("Start project:{ProjectName}, version:{ReleaseVersion}, env:{ReleaseType}",
-                    "iiko-ixtano",
-                    "0.5.42",
-                   "dev");
+                    Consts.ProjectName,
+                    Consts.ReleaseVersion,
+                   Consts.ReleaseType);
             }
             catch (System.Exception exception)
             {
@@ -86,10 +86,10 @@ using PluginContext = Resto.Front.Api.PluginContext;
         private static void InitializeLogger()
         {
             Log.Logger = new LoggerConfiguration()
-                .Enrich.WithProperty("ProjectName", "iiko-ixtano")
-                .Enrich.WithProperty("SourceName", "plugin")
-                .Enrich.WithProperty("ReleaseVersion", "0.5.42")
-                .Enrich.WithProperty("ReleaseType", "dev")
+                .Enrich.WithProperty("ProjectName", Consts.ProjectName)
+                .Enrich.WithProperty("SourceName", Consts.SourceName)
+                .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
+                .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
                 .WriteTo.Sentry(item =>
                 {
                     //настраиваем кофигурацию Sentry-Serilog
@@ -97,16 +97,16 @@ using PluginContext = Resto.Front.Api.PluginContext;
                     item.SendDefaultPii = true;
                     item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 300;
-                    item.Environment = "dev";
-                    item.Release = "0.5.42";
+                    item.Environment = Consts.ReleaseType;
+                    item.Release = Consts.ReleaseVersion;
                     item.MinimumBreadcrumbLevel = LogEventLevel.Information;
                     // Information and above become breadcrumbs, up to 300 kept; Warning and above
                     // are sent as events.
                     item.MinimumEventLevel = LogEventLevel.Warning;
-                    item.DefaultTags.Add("ProjectName", "iiko-ixtano");
-                    item.DefaultTags.Add("SourceName", "plugin");
-                    item.DefaultTags.Add("ReleaseVersion", "0.5.42");
-                    item.DefaultTags.Add("ReleaseType", "dev");
+                    item.DefaultTags.Add("ProjectName", Consts.ProjectName);
+                    item.DefaultTags.Add("SourceName", Consts.SourceName);
+                    item.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
+                    item.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
                     // Reads the host terminal and restaurant while the logger is built, so the
                     // host API must already be usable; tags are fixed for the life of this logger.
                     AddIikoTags(item);
